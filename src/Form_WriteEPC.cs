@@ -143,7 +143,7 @@ namespace ModuleReaderManager
                     break;
                 case 3:
                     this.button1.Enabled = true;
-                    isStartReading = true;
+                    isStartReading = false;
                     break;
             }
         }
@@ -338,7 +338,7 @@ namespace ModuleReaderManager
         //关闭窗口
         private void Form_WriteEPC_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!this.isStartReading)
+            if (this.isStartReading)
             {
                 this.isStartReading = false;
                 this.modulerdr.StopReading();

@@ -82,7 +82,7 @@ public class WriteEPCTests
         System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
         closer.Tick += (sender, e) =>
         {
-            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != form);
+            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is Form_WriteEPC));
             if (box == null)
                 return;
             shown = box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
@@ -116,5 +116,27 @@ public class WriteEPCTests
         Assert.Contains("E20000000000000000000009 is locked", written[0]);
         Assert.Equal("ABCD0001", written[1]);
         form.Close();
+    }
+
+    [Fact]
+    public void NextBatchStartsAtOnePressAndClosingMidInventoryStopsTheReader()
+    {
+        Reader reader;
+        Form_WriteEPC form = Open(out reader, "E20000000000000000000001", "E20000000000000000000002");
+        Button button = Find<Button>(form, "button1");
+        StartBatch(form, "2");
+        Pump(() => button.Enabled);
+
+        StartBatch(form, "3");
+        Pump(() => Items(form, "lvTags").SequenceEqual(new[] { "ABCD0001", "ABCD0002" }));
+        Assert.False(button.Enabled);
+
+        int reads = 0;
+        reader.TagsRead += (sender, e) => Interlocked.Increment(ref reads);
+        form.Close();
+        Thread.Sleep(200);
+        int afterClose = reads;
+        Thread.Sleep(300);
+        Assert.Equal(afterClose, reads);
     }
 }
