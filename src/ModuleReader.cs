@@ -106,8 +106,7 @@ namespace ModuleReaderManager
         }
         
       /// <summary>
-      /// Files come in the order GetFiles returns them, unsorted. With no file matching the prefix,
-      /// lfs[0] throws.
+      /// With no file matching the prefix, lfs[0] throws.
       /// </summary>
       public  string GetOldLog()
       {
@@ -127,7 +126,7 @@ namespace ModuleReaderManager
               }
           }
 
-
+          lfs.Sort();
           return lfs[0].logfi.Name;
       }
 
@@ -149,7 +148,7 @@ namespace ModuleReaderManager
               }
           }
 
-
+          lfs.Sort();
           // With no matching file, lfs.Count-1 is -1 and the index throws.
           return lfs[lfs.Count-1].logfi.Name;
       }
