@@ -10,9 +10,9 @@ using System.Text;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public enum XlHAlign { xlHAlignGeneral = 1, xlHAlignLeft = -4131, xlHAlignCenter = -4108, xlHAlignRight = -4152 }
+    public enum XlHAlign { xlHAlignLeft = -4131 }
 
-    public enum XlSaveAsAccessMode { xlNoChange = 1, xlShared = 2, xlExclusive = 3 }
+    public enum XlSaveAsAccessMode { xlNoChange = 1 }
 
     public class Application
     {

@@ -6,14 +6,13 @@ namespace ModuleTech.Gen2
 {
     public class Gen2
     {
-        public enum MemBank { RESERVED, EPC, TID, USER }
+        public enum MemBank { EPC }
     }
 
     public class Gen2TagFilter : TagFilter
     {
         private readonly int bitLength;
         private readonly byte[] mask;
-        private readonly Gen2.MemBank bank;
         private readonly int bitPointer;
         private readonly bool invert;
 
@@ -21,7 +20,6 @@ namespace ModuleTech.Gen2
         {
             this.bitLength = bitLength;
             this.mask = mask;
-            this.bank = bank;
             this.bitPointer = bitPointer;
             this.invert = invert;
         }
@@ -30,7 +28,7 @@ namespace ModuleTech.Gen2
         internal override bool Matches(byte[] epc)
         {
             int start = bitPointer - 32;
-            bool match = bank == Gen2.MemBank.EPC && start >= 0 && start + bitLength <= epc.Length * 8;
+            bool match = start >= 0 && start + bitLength <= epc.Length * 8;
             for (int i = 0; match && i < bitLength; i++)
                 match = Bit(epc, start + i) == Bit(mask, i);
             return match != invert;

@@ -34,15 +34,11 @@ namespace ModuleTech
 
     public class SimpleReadPlan
     {
-        public TagProtocol Protocol;
-        public int[] Ants;
-        public int Weight;
+        internal readonly int[] Ants;
 
         public SimpleReadPlan(TagProtocol protocol, int[] ants, int weight)
         {
-            Protocol = protocol;
             Ants = ants;
-            Weight = weight;
         }
     }
 
