@@ -103,7 +103,7 @@ namespace ModuleTech
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         private readonly List<string> epcs = new List<string>();
         private readonly List<bool> locked = new List<bool>();
-        private object currentRun;
+        private volatile object currentRun;
 
         /// <summary>Opens the reader whose field is listed in the file at address.</summary>
         public static Reader Create(string address)
