@@ -91,7 +91,7 @@ namespace ModuleReaderManager
                 // The target count is checked before the current tag is added. Reading stops, and
                 // writing starts on this handler's thread, only on a read event that arrives after
                 // the list already holds that many EPCs.
-                if ((EpcList.Count() == Convert.ToInt32(textBox1.Text)))
+                if ((EpcList.Count() == EpcListCount))
                 {
                     modulerdr.StopReading();
                     isStartReading = false;
@@ -105,8 +105,8 @@ namespace ModuleReaderManager
                 {
                     EpcList.Add(tag.EPCString);
                     TimerHandleDelg tDelg = new TimerHandleDelg(TimerHandle);
-                    // Controls are only touched through BeginInvoke, which posts the update to the
-                    // form's UI thread.
+                    // Controls are only touched through BeginInvoke or Invoke, which run the update
+                    // on the form's UI thread.
                     BeginInvoke(tDelg, new object[] {0,tag.EPCString});
                 }
             }          
@@ -231,6 +231,7 @@ namespace ModuleReaderManager
                     // The counter is seeded from the suffix box, so the first GetNextIndex call
                     // returns the suffix after the one being written first.
                     count = Convert.ToInt32(textBox3.Text);
+                    EpcListCount = Convert.ToInt32(textBox1.Text);
 
                     this.isStartReading = true;
 
@@ -294,7 +295,7 @@ namespace ModuleReaderManager
                             continue;
                         }
                         TimerHandleDelg tDelg = new TimerHandleDelg(TimerHandle);
-                        BeginInvoke(tDelg, new object[] { 2, ex.ToString() });
+                        Invoke(tDelg, new object[] { 2, ex.ToString() });
 
                     }
 
@@ -303,7 +304,7 @@ namespace ModuleReaderManager
                     if (exCount < 10)
                     {
                         TimerHandleDelg tDelg = new TimerHandleDelg(TimerHandle);
-                        BeginInvoke(tDelg, new object[] { 1, EpcList[0] });
+                        Invoke(tDelg, new object[] { 1, EpcList[0] });
 
                     }
                     exCount = 0;
@@ -358,6 +359,8 @@ namespace ModuleReaderManager
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                modulerdr.TagsRead -= new EventHandler<ModuleTech.Reader.TagsReadEventArgs>(AddTagsToDic);
             if (disposing && (components != null))
             {
                 components.Dispose();

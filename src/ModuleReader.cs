@@ -222,7 +222,6 @@ namespace ModuleReaderManager
                 lastupdate = DateTime.Now.Date;
             }
             //写当前日志文件
-            else
             {
                 // Flushing after every line keeps the file current if the process ends without
                 // disposing the writer.

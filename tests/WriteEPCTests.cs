@@ -28,13 +28,13 @@ public class WriteEPCTests
         return (T)form.Controls.Find(name, true)[0];
     }
 
-    static void Pump(Func<bool> done)
+    static void Pump(Func<bool> done, int every = 10)
     {
         DateTime end = DateTime.Now.AddSeconds(20);
         while (!done() && DateTime.Now < end)
         {
             Application.DoEvents();
-            Thread.Sleep(10);
+            Thread.Sleep(every);
         }
         Assert.True(done());
     }
@@ -67,6 +67,15 @@ public class WriteEPCTests
         Assert.Equal(new[] { "ABCD0001", "ABCD0002", "ABCD0003" }, Items(form, "lvTags2"));
         Assert.Equal("3", Find<Label>(form, "setEpcCount").Text);
         Assert.Equal("0004", Find<TextBox>(form, "textBox3").Text);
+        form.Close();
+
+        // A window opened again on the same reader, its UI thread slow to take each write's result.
+        form = new Form_WriteEPC(reader, new ReaderParams());
+        form.Show();
+        button = Find<Button>(form, "button1");
+        StartBatch(form, "3");
+        Pump(() => button.Enabled, 700);
+        Assert.Equal(new[] { "ABCD0001", "ABCD0002", "ABCD0003" }, Items(form, "lvTags2"));
         form.Close();
     }
 
