@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using ModuleTech;
 using Excel = Microsoft.Office.Interop.Excel; //导入Excel
-using System.Reflection;
 using System.IO;
 
 namespace ModuleReaderManager
