@@ -183,9 +183,7 @@ namespace ModuleReaderManager
                 ants = ANTS.SelectedIndex + 1;
                 List<int> readerAnts = new List<int>();
                 readerAnts.Add(ants);
-                List<SimpleReadPlan> read_plan = new List<SimpleReadPlan>();
-                read_plan.Add(new SimpleReadPlan(ModuleTech.TagProtocol.GEN2, readerAnts.ToArray(), rParms.weightgen2));
-                this.modulerdr.ParamSet("ReadPlan", read_plan[0]);
+                this.modulerdr.ParamSet("ReadPlan", new SimpleReadPlan(ModuleTech.TagProtocol.GEN2, readerAnts.ToArray(), rParms.weightgen2));
 
                 try
                 {
@@ -318,22 +316,17 @@ namespace ModuleReaderManager
         //写入标签过滤器
         public Gen2TagFilter TagFilter(string filtrationEpc)
         {
-            Gen2TagFilter wFilter1 = null;
-            
-            string mask = filtrationEpc.Trim();
-                string Result = mask.Trim();
-                // An odd-length hex string gets a trailing "0" so it converts to whole bytes. The
-                // bit length still uses the unpadded length, so "ABC" gives bytes AB C0 and a
-                // 12-bit mask.
-                if (Result.Length % 2 != 0)
-                    Result = Result + "0";
-                byte[] data = ModuleTech.ByteFormat.FromHex(Result);
-                int bitLength = (filtrationEpc.Trim().Length * 4);
-                // The mask starts at bit 32 of the EPC bank, after the Gen2 CRC and PC words, so
-                // it matches the EPC itself.
-                wFilter1 = new Gen2TagFilter(bitLength, data, Gen2.MemBank.EPC, 32, false);
-            
-            return wFilter1;
+            string Result = filtrationEpc.Trim();
+            // An odd-length hex string gets a trailing "0" so it converts to whole bytes. The
+            // bit length still uses the unpadded length, so "ABC" gives bytes AB C0 and a
+            // 12-bit mask.
+            if (Result.Length % 2 != 0)
+                Result = Result + "0";
+            byte[] data = ModuleTech.ByteFormat.FromHex(Result);
+            int bitLength = (filtrationEpc.Trim().Length * 4);
+            // The mask starts at bit 32 of the EPC bank, after the Gen2 CRC and PC words, so
+            // it matches the EPC itself.
+            return new Gen2TagFilter(bitLength, data, Gen2.MemBank.EPC, 32, false);
         }
 
         //关闭窗口
