@@ -33,7 +33,7 @@ namespace ModuleReaderManager
         private ComboBox ANTS;
         private Label label6;
         private Label label1;
-        private TextBox tbfilterdata;
+        private TextBox tbAntPower;
         private TextBox textBox1;
         private Label label2;
         private Button button1;
@@ -136,8 +136,8 @@ namespace ModuleReaderManager
                 case 2:
                     // Only the text between the first and second colon of the exception string is
                     // shown. For "X: msg" that is " msg". A string with no colon would throw here.
-                    string[] _CapTion = epc.Split(':');
-                    epc = _CapTion[1];
+                    string[] parts = epc.Split(':');
+                    epc = parts[1];
                     lvTags2.Items.Add(epc);
                     EpcList.RemoveAt(0);
                     break;
@@ -176,8 +176,8 @@ namespace ModuleReaderManager
                 // The antenna id is 1-based, while the combo box index is 0-based.
                 currentAntPower[0].AntId = Convert.ToByte(ANTS.SelectedIndex + 1);
                 // The same value from the power box is used for both read power and write power.
-                currentAntPower[0].ReadPower = (ushort)Convert.ToInt32(tbfilterdata.Text);
-                currentAntPower[0].WritePower = (ushort)Convert.ToInt32(tbfilterdata.Text);
+                currentAntPower[0].ReadPower = (ushort)Convert.ToInt32(tbAntPower.Text);
+                currentAntPower[0].WritePower = (ushort)Convert.ToInt32(tbAntPower.Text);
                 this.modulerdr.ParamSet("AntPowerConf", currentAntPower);
 
                 ants = ANTS.SelectedIndex + 1;
@@ -366,7 +366,7 @@ namespace ModuleReaderManager
             this.ANTS = new ComboBox();
             this.label6 = new Label();
             this.label1 = new Label();
-            this.tbfilterdata = new TextBox();
+            this.tbAntPower = new TextBox();
             this.textBox1 = new TextBox();
             this.label2 = new Label();
             this.button1 = new Button();
@@ -416,14 +416,14 @@ namespace ModuleReaderManager
             this.label1.TabIndex = 17;
             this.label1.Text = "天线功率";
             // 
-            // tbfilterdata
+            // tbAntPower
             // 
-            this.tbfilterdata.Font = new Font("Microsoft Sans Serif", 10.5F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(134)));
-            this.tbfilterdata.Location = new Point(292, 7);
-            this.tbfilterdata.Name = "tbfilterdata";
-            this.tbfilterdata.Size = new Size(92, 23);
-            this.tbfilterdata.TabIndex = 18;
-            this.tbfilterdata.Text = "3300";
+            this.tbAntPower.Font = new Font("Microsoft Sans Serif", 10.5F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(134)));
+            this.tbAntPower.Location = new Point(292, 7);
+            this.tbAntPower.Name = "tbAntPower";
+            this.tbAntPower.Size = new Size(92, 23);
+            this.tbAntPower.TabIndex = 18;
+            this.tbAntPower.Text = "3300";
             // 
             // textBox1
             // 
@@ -628,7 +628,7 @@ namespace ModuleReaderManager
             this.Controls.Add(this.button1);
             this.Controls.Add(this.textBox1);
             this.Controls.Add(this.label2);
-            this.Controls.Add(this.tbfilterdata);
+            this.Controls.Add(this.tbAntPower);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.ANTS);
             this.Controls.Add(this.label6);
